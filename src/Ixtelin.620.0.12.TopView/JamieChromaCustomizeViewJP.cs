@@ -438,7 +438,7 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
                 {
                     box2.ScrollIntoView(btn);
                 }
-                if (!btn.IsDisabled || (btn.ButtonKey != "Key_Left_ALt"))
+                if (!btn.IsDisabled || (btn.ButtonKey != "Key_Left_ALT"))
                 {
                     if (!((JamieChromaVM)base.DataContext).GetJamieChroma.IsButtonActionVisible)
                     {
@@ -458,7 +458,7 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
 
         public void SetIsFromMacro(bool isFromMacro, object datacontext)
         {
-            ((JamieChromaVM)datacontext).GetJamieChroma.IsFromMacro = true;
+            ((JamieChromaVM)datacontext).GetJamieChroma.IsFromMacro = isFromMacro;
         }
 
         public void SetMacroName(string macroName)
