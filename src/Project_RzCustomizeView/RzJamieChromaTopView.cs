@@ -16,7 +16,7 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
 
         public ICustomizeView GetCustomizeView()
         {
-            return null;
+            return _Panel;
         }
 
         public RzJamieChromaTopView()
