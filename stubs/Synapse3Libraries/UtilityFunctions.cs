@@ -81,8 +81,9 @@ namespace Ixtelin.Synapse3.Common
         {
             if (key != null)
             {
-                key.Background = GetKeyFill(key.Name, isDualMode, isMapped, isDisabled, isDisableAltF4, isDisableAltTab);
-                key.BorderBrush = GetKeyOutline(key.Name, isDualMode, isFocused, isDisabled, isDisableAltF4, isDisableAltTab, isInterDeviceNotConnected);
+                bool isKeyDisabled = IsKeyDisabled(key.Name, isDisabled, isDisableAltF4, isDisableAltTab);
+                key.Background = GetKeyFill(isDualMode, isMapped, isKeyDisabled);
+                key.BorderBrush = GetKeyOutline(isDualMode, isFocused, isKeyDisabled || isInterDeviceNotConnected);
             }
         }
 
@@ -90,8 +91,9 @@ namespace Ixtelin.Synapse3.Common
         {
             if (enterKey != null)
             {
-                enterKey.Fill = GetKeyFill(enterKey.Name, isDualMode, isMapped, isDisabled, isDisableAltF4, isDisableAltTab);
-                enterKey.Stroke = GetKeyOutline(enterKey.Name, isDualMode, isFocused, isDisabled, isDisableAltF4, isDisableAltTab, isInterDeviceNotConnected);
+                bool isKeyDisabled = IsKeyDisabled(enterKey.Name, isDisabled, isDisableAltF4, isDisableAltTab);
+                enterKey.Fill = GetKeyFill(isDualMode, isMapped, isKeyDisabled);
+                enterKey.Stroke = GetKeyOutline(isDualMode, isFocused, isKeyDisabled || isInterDeviceNotConnected);
             }
         }
 
@@ -100,9 +102,9 @@ namespace Ixtelin.Synapse3.Common
             return isDisabled || (isDisableAltF4 && keyName == "F4") || (isDisableAltTab && keyName == "Key_Tab");
         }
 
-        private static Brush GetKeyFill(string keyName, bool isDualMode, bool isMapped, bool isDisabled, bool isDisableAltF4, bool isDisableAltTab)
+        private static Brush GetKeyFill(bool isDualMode, bool isMapped, bool isKeyDisabled)
         {
-            if (IsKeyDisabled(keyName, isDisabled, isDisableAltF4, isDisableAltTab))
+            if (isKeyDisabled)
             {
                 return converter.ConvertFromString("#8E0E0E") as Brush;
             }
@@ -113,9 +115,9 @@ namespace Ixtelin.Synapse3.Common
             return converter.ConvertFromString(isDualMode ? "#e59400" : "#7F44D62C") as Brush;
         }
 
-        private static Brush GetKeyOutline(string keyName, bool isDualMode, bool isFocused, bool isDisabled, bool isDisableAltF4, bool isDisableAltTab, bool isInterDeviceNotConnected)
+        private static Brush GetKeyOutline(bool isDualMode, bool isFocused, bool isOutlinedRed)
         {
-            if (IsKeyDisabled(keyName, isDisabled, isDisableAltF4, isDisableAltTab) || isInterDeviceNotConnected)
+            if (isOutlinedRed)
             {
                 return converter.ConvertFromString("#8E0E0E") as Brush;
             }
