@@ -24,8 +24,8 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
         {
             this.InitializeComponent();
             this.converter = new BrushConverter();
-            base.Loaded += new RoutedEventHandler(this.JamieChromaCustomizeView_Loaded);
-            base.Unloaded += new RoutedEventHandler(this.JamieChromaCustomizeView_Unloaded);
+            base.Loaded += this.JamieChromaCustomizeView_Loaded;
+            base.Unloaded += this.JamieChromaCustomizeView_Unloaded;
         }
 
         private void JamieChromaCustomizeView_Unloaded(object sender, RoutedEventArgs e)
@@ -44,7 +44,7 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
             {
                 JamieChromaProfile selectedProfile = dataContext.GetJamieChroma.SelectedProfile;
                 bool isDualMode = selectedProfile.IsDualMode;
-                foreach (ButtonModel model in selectedProfile.GetSetButtonGroup.SelectMany<ButtonGroup, ButtonModel>(x => x.ButtonList))
+                foreach (ButtonModel model in selectedProfile.GetSetButtonGroup.SelectMany(x => x.ButtonList))
                 {
                     List<string> source = new List<string> {
                         UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_ScrollUp),
@@ -96,14 +96,14 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
             {
                 group = (from p in datacontext.GetJamieChroma.SelectedProfile.GetSetButtonGroup
                     where p.GroupName == Application.Current.TryFindResource("MULTIMEDIA").ToString()
-                    select p).FirstOrDefault<ButtonGroup>();
+                    select p).FirstOrDefault();
                 if (@group == null)
                 {
                     return;
                 }
                 List<ButtonModel> dialButtons = (from p in @group.ButtonList
                     where (p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_ScrollUp)) || ((p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_Click)) || (p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_ScrollDown)))
-                    select p).ToList<ButtonModel>();
+                    select p).ToList();
                 StackPanel panel = (StackPanel) base.FindResource("KeyToolTipPanelForDialWheel");
                 if (panel == null)
                 {
@@ -111,14 +111,14 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
                 }
                 AssignMappingstoTextBlocks(GetTextBLock(panel, "KeyValueSVolumeUp"), GetTextBLock(panel, "KeyAssignmentSVolumeUp"), (from p in dialButtons
                     where p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_ScrollUp)
-                    select p).FirstOrDefault<ButtonModel>());
+                    select p).FirstOrDefault());
                 AssignMappingstoTextBlocks(GetTextBLock(panel, "KeyValueSDialClick"), GetTextBLock(panel, "KeyAssignmentSDialClick"), (from p in dialButtons
                     where p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_Click)
-                    select p).FirstOrDefault<ButtonModel>());
+                    select p).FirstOrDefault());
                 AssignMappingstoTextBlocks(GetTextBLock(panel, "KeyValueSVolumeDown"), GetTextBLock(panel, "KeyAssignmentSVolumeDown"), (from p in dialButtons
                     where p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_ScrollDown)
-                    select p).FirstOrDefault<ButtonModel>());
-                bool anyMapped = dialButtons.Any<ButtonModel>(x => x.IsMapped);
+                    select p).FirstOrDefault());
+                bool anyMapped = dialButtons.Any(x => x.IsMapped);
                 TextBlock description = (TextBlock) UtilityFunctions.FindChild(panel, "KeyDialAssignementDescription");
                 ((Border) UtilityFunctions.FindChild(panel, "KeyDialAssignementDescriptionBorder")).Visibility = !anyMapped ? Visibility.Collapsed : Visibility.Visible;
                 if (!anyMapped)
@@ -166,19 +166,19 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
                             {
                                 interDeviceName.Visibility = Visibility.Visible;
                                 Device device = ((InterdeviceModel) model.ButtonAssignmentModel).SelectedDevice.Device;
-                                if ((Application.Current.TryFindResource(string.Concat(new object[] { device.Product_ID, "_", device.Edition_ID }))?.ToString() == null) && (device.Product_ID != 0))
+                                if ((Application.Current.TryFindResource(device.Product_ID + "_" + device.Edition_ID)?.ToString() == null) && (device.Product_ID != 0))
                                 {
                                     UtilityFunctions.AddDeviceResources(device);
                                 }
-                                if (!string.IsNullOrEmpty(Application.Current.TryFindResource(string.Concat(new object[] { device.Product_ID, "_", device.Edition_ID }))?.ToString()))
+                                if (!string.IsNullOrEmpty(Application.Current.TryFindResource(device.Product_ID + "_" + device.Edition_ID)?.ToString()))
                                 {
-                                    interDeviceName.Text = Application.Current.TryFindResource(string.Concat(new object[] { device.Product_ID, "_", device.Edition_ID }))?.ToString();
+                                    interDeviceName.Text = Application.Current.TryFindResource(device.Product_ID + "_" + device.Edition_ID)?.ToString();
                                 }
                                 else
                                 {
                                     interDeviceName.Text = Application.Current.FindResource("DeviceNotFound").ToString();
                                 }
-                                ToolTipService.SetVerticalOffset(element, (double) -60.0);
+                                ToolTipService.SetVerticalOffset(element, -60.0);
                             }
                             if (((keyValue != null) && (keyAssignment != null)) && ((keyAssignmentValue != null) && (infoMsg != null)))
                             {
@@ -234,7 +234,7 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
                                     keyAssignment.Text = model.Assignment;
                                     keyAssignmentValue.Text = model.AssignmentValue;
                                     errorMsg.Text = Application.Current.FindResource("DeviceNotConnected")?.ToString();
-                                    ToolTipService.SetVerticalOffset(element, (double) -70.0);
+                                    ToolTipService.SetVerticalOffset(element, -70.0);
                                 }
                                 else
                                 {
@@ -372,7 +372,7 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
                     JamieChromaProfile selectedProfile = dataContext?.GetJamieChroma?.SelectedProfile;
                     if (selectedProfile != null)
                     {
-                        ButtonModel model = (from g in dataContext.GetJamieChroma.SelectedProfile.GetSetButtonGroup from u in g.ButtonList where u.ButtonKey.ToLower() == element.Name.ToLower() select u).FirstOrDefault<ButtonModel>();
+                        ButtonModel model = (from g in dataContext.GetJamieChroma.SelectedProfile.GetSetButtonGroup from u in g.ButtonList where u.ButtonKey.ToLower() == element.Name.ToLower() select u).FirstOrDefault();
                         if (!(((selectedProfile.IsDualMode || dataContext.GetJamieChroma.IsFromMacro) && ((model != null) && !model.IsVisible)) || ((element.Name == "DIAL_KEY") && dataContext.GetJamieChroma.IsFromMacro)))
                         {
                             if (element.Name == "DIAL_KEY")
@@ -394,24 +394,24 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
         {
             ButtonGroup group = (from p in ((JamieChromaVM)base.DataContext).GetJamieChroma.SelectedProfile.GetSetButtonGroup
                                  where p.GroupName == Application.Current.TryFindResource("MULTIMEDIA").ToString()
-                                 select p).FirstOrDefault<ButtonGroup>();
+                                 select p).FirstOrDefault();
             if (group != null)
             {
                 List<ButtonModel> list = (from p in @group.ButtonList
                                           where (p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_ScrollUp)) || ((p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_Click)) || (p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_ScrollDown)))
-                                          select p).ToList<ButtonModel>();
+                                          select p).ToList();
                 Grid dialKeyAssignmentGrid = this.DialKeyAssignmentGrid;
                 if (dialKeyAssignmentGrid != null)
                 {
                     AssignMappingstoTextBlocks(GetTextBLock(dialKeyAssignmentGrid, "KeyValueLeftRotation"), GetTextBLock(dialKeyAssignmentGrid, "KeyAssignmentLeftRotation"), (from p in list
                                                                                                                                                                                where p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_ScrollUp)
-                                                                                                                                                                               select p).FirstOrDefault<ButtonModel>());
+                                                                                                                                                                               select p).FirstOrDefault());
                     AssignMappingstoTextBlocks(GetTextBLock(dialKeyAssignmentGrid, "KeyValueDialClick"), GetTextBLock(dialKeyAssignmentGrid, "KeyAssignmentDialClick"), (from p in list
                                                                                                                                                                          where p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_Click)
-                                                                                                                                                                         select p).FirstOrDefault<ButtonModel>());
+                                                                                                                                                                         select p).FirstOrDefault());
                     AssignMappingstoTextBlocks(GetTextBLock(dialKeyAssignmentGrid, "KeyValueRightRotation"), GetTextBLock(dialKeyAssignmentGrid, "KeyAssignmentRightRotation"), (from p in list
                                                                                                                                                                                  where p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_ScrollDown)
-                                                                                                                                                                                 select p).FirstOrDefault<ButtonModel>());
+                                                                                                                                                                                 select p).FirstOrDefault());
                 }
             }
         }
@@ -422,11 +422,11 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
             ListBox box = UtilityFunctions.FindElementByName<ListBox>(Application.Current.MainWindow, "ButtonAssignmentFunctions");
             ListBox box2 = UtilityFunctions.FindElementByName<ListBox>(Application.Current.MainWindow, "lstButtonList");
             ButtonGroup group = (from p in ((JamieChromaVM)base.DataContext).GetJamieChroma.SelectedProfile.GetSetButtonGroup
-                                 where p.ButtonList.Any<ButtonModel>(q => q.ButtonKey == ButtonAction)
-                                 select p).FirstOrDefault<ButtonGroup>();
+                                 where p.ButtonList.Any(q => q.ButtonKey == ButtonAction)
+                                 select p).FirstOrDefault();
             ButtonModel btn = ((group == null) ? null : (from u in @group.ButtonList
                                                          where u.ButtonKey.ToLower() == ButtonAction.ToLower()
-                                                         select u).FirstOrDefault<ButtonModel>());
+                                                         select u).FirstOrDefault());
             if (btn != null)
             {
                 if ((btn.ButtonAssignmentModel is HypershiftModel) && ((JamieChromaVM)base.DataContext).GetJamieChroma.SelectedProfile.IsDualMode)
@@ -542,7 +542,7 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
             Application.Current.Dispatcher.Invoke(() => {
                 JamieChromaProfile profile = (from p in ((JamieChromaVM) this.DataContext).GetJamieChroma.GetProfileList
                     where p.DeviceProfile.ProfileId == profileID
-                    select p).FirstOrDefault<JamieChromaProfile>();
+                    select p).FirstOrDefault();
                 JamieChromaProfile profile2 = new JamieChromaProfile {
                     DeviceProfile = profile.DeviceProfile,
                     ProfileNameLocal = profile.DeviceProfile.Name
@@ -563,18 +563,18 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
             Path placementTarget = (Path) this.popupConfirmation.PlacementTarget;
             string actionName = placementTarget.Name;
             ButtonGroup group = (from p in ((JamieChromaVM)base.DataContext).GetJamieChroma.SelectedProfile.GetSetButtonGroup
-                where p.ButtonList.Any<ButtonModel>(q => q.ButtonKey == actionName)
-                select p).FirstOrDefault<ButtonGroup>();
+                where p.ButtonList.Any(q => q.ButtonKey == actionName)
+                select p).FirstOrDefault();
             if (group != null)
             {
                 ButtonModel model = (from u in @group.ButtonList
                     where u.ButtonKey.ToLower() == actionName.ToLower()
-                    select u).FirstOrDefault<ButtonModel>();
+                    select u).FirstOrDefault();
                 if (model != null)
                 {
                     foreach (ButtonGroup buttonGroup in ((JamieChromaVM) base.DataContext).SelectedProfile.GetSetButtonGroup)
                     {
-                        buttonGroup.ButtonList.ToList<ButtonModel>().ForEach(c => c.IsFocused = false);
+                        buttonGroup.ButtonList.ToList().ForEach(c => c.IsFocused = false);
                     }
                     model.IsFocused = true;
                     ((JamieChromaVM) base.DataContext).GetJamieChroma.ButtonActionName = "dummy";
@@ -602,7 +602,6 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
 
         private void UpdateMappedKeyStyleForDialMultiFunction(ButtonModel buttonModel, bool dualMode)
         {
-            BrushConverter converter = new BrushConverter();
             Border element = null;
             StackPanel panel = null;
             Path shape = null;
@@ -634,7 +633,7 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
                         element.Opacity = 0.8;
                         if (panel != null)
                         {
-                            TextBlock block = UtilityFunctions.FindVisualChildren<TextBlock>(panel).Where<TextBlock>(p => p.Name.Contains("Value")).First<TextBlock>();
+                            TextBlock block = UtilityFunctions.FindVisualChildren<TextBlock>(panel).Where(p => p.Name.Contains("Value")).First();
                             if (isDisableKey)
                             {
                                 block.Foreground = converter.ConvertFromString("#8E0E0E") as Brush;
@@ -680,7 +679,7 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
                         element.Opacity = 0.7;
                         if (panel != null)
                         {
-                            UtilityFunctions.FindVisualChildren<TextBlock>(panel).Where<TextBlock>(p => p.Name.Contains("Value")).First<TextBlock>().Foreground = converter.ConvertFromString("#8E0E0E") as Brush;
+                            UtilityFunctions.FindVisualChildren<TextBlock>(panel).Where(p => p.Name.Contains("Value")).First().Foreground = converter.ConvertFromString("#8E0E0E") as Brush;
                             panel.Background = new SolidColorBrush(Colors.Transparent);
                             if (shape != null)
                             {
@@ -697,7 +696,7 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
                     if (panel != null)
                     {
                         panel.Background = new SolidColorBrush(Colors.Transparent);
-                        UtilityFunctions.FindVisualChildren<TextBlock>(panel).Where<TextBlock>(p => p.Name.Contains("Value")).First<TextBlock>().Foreground = new SolidColorBrush(UtilityFunctions.ConvertStringToColor(Application.Current.TryFindResource("solidSecondaryText").ToString()));
+                        UtilityFunctions.FindVisualChildren<TextBlock>(panel).Where(p => p.Name.Contains("Value")).First().Foreground = new SolidColorBrush(UtilityFunctions.ConvertStringToColor(Application.Current.TryFindResource("solidSecondaryText").ToString()));
                         if (shape != null)
                         {
                             shape.Fill = new SolidColorBrush(UtilityFunctions.ConvertStringToColor(Application.Current.TryFindResource("colorDeviceBlockBorder").ToString()));

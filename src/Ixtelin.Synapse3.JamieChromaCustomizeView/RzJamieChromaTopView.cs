@@ -4,8 +4,6 @@ using System.Windows.Threading;
 using Ixtelin.Synapse3.Common;
 using Ixtelin.Synapse3.Configurator.Plugins;
 
-using Ixtelin.Synapse3.JamieChromaCustomizeView;
-
 namespace Ixtelin.Synapse3.JamieChromaCustomizeView
 {
     public class RzJamieChromaTopView : IRzConfiguratorPlugin
