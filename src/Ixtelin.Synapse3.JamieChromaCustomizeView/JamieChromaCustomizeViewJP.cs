@@ -46,12 +46,12 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
                 bool isDualMode = selectedProfile.IsDualMode;
                 foreach (ButtonModel model in selectedProfile.GetSetButtonGroup.SelectMany(x => x.ButtonList))
                 {
-                    List<string> source = new List<string> {
+                    List<string> dialKeys = new List<string> {
                         UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_ScrollUp),
                         UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_Click),
                         UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_ScrollDown)
                     };
-                    if (source.Contains(model.ButtonKey))
+                    if (dialKeys.Contains(model.ButtonKey))
                     {
                         this.UpdateMappedKeyStyleForDialMultiFunction(model, isDualMode);
                     }
@@ -109,13 +109,13 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
                 {
                     return;
                 }
-                AssignMappingstoTextBlocks(GetTextBLock(panel, "KeyValueSVolumeUp"), GetTextBLock(panel, "KeyAssignmentSVolumeUp"), (from p in dialButtons
+                AssignMappingsToTextBlocks(GetTextBlock(panel, "KeyValueSVolumeUp"), GetTextBlock(panel, "KeyAssignmentSVolumeUp"), (from p in dialButtons
                     where p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_ScrollUp)
                     select p).FirstOrDefault());
-                AssignMappingstoTextBlocks(GetTextBLock(panel, "KeyValueSDialClick"), GetTextBLock(panel, "KeyAssignmentSDialClick"), (from p in dialButtons
+                AssignMappingsToTextBlocks(GetTextBlock(panel, "KeyValueSDialClick"), GetTextBlock(panel, "KeyAssignmentSDialClick"), (from p in dialButtons
                     where p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_Click)
                     select p).FirstOrDefault());
-                AssignMappingstoTextBlocks(GetTextBLock(panel, "KeyValueSVolumeDown"), GetTextBLock(panel, "KeyAssignmentSVolumeDown"), (from p in dialButtons
+                AssignMappingsToTextBlocks(GetTextBlock(panel, "KeyValueSVolumeDown"), GetTextBlock(panel, "KeyAssignmentSVolumeDown"), (from p in dialButtons
                     where p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_ScrollDown)
                     select p).FirstOrDefault());
                 bool anyMapped = dialButtons.Any(x => x.IsMapped);
@@ -312,12 +312,12 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
             }
         }
 
-        private static TextBlock GetTextBLock(Panel panel, string textBName)
+        private static TextBlock GetTextBlock(Panel panel, string textBlockName)
         {
-            return (TextBlock) UtilityFunctions.FindChild(panel, textBName);
+            return (TextBlock) UtilityFunctions.FindChild(panel, textBlockName);
         }
 
-        private static void AssignMappingstoTextBlocks(TextBlock KeyValue, TextBlock KeyAssignment, ButtonModel Btn)
+        private static void AssignMappingsToTextBlocks(TextBlock KeyValue, TextBlock KeyAssignment, ButtonModel Btn)
         {
             if ((KeyValue != null) && (Btn != null))
             {
@@ -378,7 +378,7 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
                             if (element.Name == "DIAL_KEY")
                             {
                                 this.DialKeyAssignmentGrid.Visibility = this.DialKeyAssignmentGrid.Visibility == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
-                                this.AssignMappingvaluetoDialWheelGrid();
+                                this.AssignMappingValueToDialWheelGrid();
                             }
                             else
                             {
@@ -390,7 +390,7 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
             }
         }
 
-        private void AssignMappingvaluetoDialWheelGrid()
+        private void AssignMappingValueToDialWheelGrid()
         {
             ButtonGroup group = (from p in ((JamieChromaVM)base.DataContext).GetJamieChroma.SelectedProfile.GetSetButtonGroup
                                  where p.GroupName == Application.Current.TryFindResource("MULTIMEDIA").ToString()
@@ -403,13 +403,13 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
                 Grid dialKeyAssignmentGrid = this.DialKeyAssignmentGrid;
                 if (dialKeyAssignmentGrid != null)
                 {
-                    AssignMappingstoTextBlocks(GetTextBLock(dialKeyAssignmentGrid, "KeyValueLeftRotation"), GetTextBLock(dialKeyAssignmentGrid, "KeyAssignmentLeftRotation"), (from p in list
+                    AssignMappingsToTextBlocks(GetTextBlock(dialKeyAssignmentGrid, "KeyValueLeftRotation"), GetTextBlock(dialKeyAssignmentGrid, "KeyAssignmentLeftRotation"), (from p in list
                                                                                                                                                                                where p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_ScrollUp)
                                                                                                                                                                                select p).FirstOrDefault());
-                    AssignMappingstoTextBlocks(GetTextBLock(dialKeyAssignmentGrid, "KeyValueDialClick"), GetTextBLock(dialKeyAssignmentGrid, "KeyAssignmentDialClick"), (from p in list
+                    AssignMappingsToTextBlocks(GetTextBlock(dialKeyAssignmentGrid, "KeyValueDialClick"), GetTextBlock(dialKeyAssignmentGrid, "KeyAssignmentDialClick"), (from p in list
                                                                                                                                                                          where p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_Click)
                                                                                                                                                                          select p).FirstOrDefault());
-                    AssignMappingstoTextBlocks(GetTextBLock(dialKeyAssignmentGrid, "KeyValueRightRotation"), GetTextBLock(dialKeyAssignmentGrid, "KeyAssignmentRightRotation"), (from p in list
+                    AssignMappingsToTextBlocks(GetTextBlock(dialKeyAssignmentGrid, "KeyValueRightRotation"), GetTextBlock(dialKeyAssignmentGrid, "KeyAssignmentRightRotation"), (from p in list
                                                                                                                                                                                  where p.ButtonKey == UtilityFunctions.GetStringValue(ButtonKeyType.Key_Dial_ScrollDown)
                                                                                                                                                                                  select p).FirstOrDefault());
                 }
@@ -419,8 +419,8 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
         private void ShowButtonAssignmentPanels(string ButtonAction, FrameworkElement CurrentElement)
         {
             StackPanel panel = UtilityFunctions.FindElementByName<StackPanel>(Application.Current.MainWindow, "pnlButtonAssignments");
-            ListBox box = UtilityFunctions.FindElementByName<ListBox>(Application.Current.MainWindow, "ButtonAssignmentFunctions");
-            ListBox box2 = UtilityFunctions.FindElementByName<ListBox>(Application.Current.MainWindow, "lstButtonList");
+            ListBox buttonAssignmentFunctions = UtilityFunctions.FindElementByName<ListBox>(Application.Current.MainWindow, "ButtonAssignmentFunctions");
+            ListBox buttonList = UtilityFunctions.FindElementByName<ListBox>(Application.Current.MainWindow, "lstButtonList");
             ButtonGroup group = (from p in ((JamieChromaVM)base.DataContext).GetJamieChroma.SelectedProfile.GetSetButtonGroup
                                  where p.ButtonList.Any(q => q.ButtonKey == ButtonAction)
                                  select p).FirstOrDefault();
@@ -434,9 +434,9 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
                     return;
                 }
 
-                if (box2 != null)
+                if (buttonList != null)
                 {
-                    box2.ScrollIntoView(btn);
+                    buttonList.ScrollIntoView(btn);
                 }
                 if (!btn.IsDisabled || (btn.ButtonKey != "Key_Left_ALT"))
                 {
@@ -543,12 +543,12 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
                 JamieChromaProfile profile = (from p in ((JamieChromaVM) this.DataContext).GetJamieChroma.GetProfileList
                     where p.DeviceProfile.ProfileId == profileID
                     select p).FirstOrDefault();
-                JamieChromaProfile profile2 = new JamieChromaProfile {
+                JamieChromaProfile selectedProfile = new JamieChromaProfile {
                     DeviceProfile = profile.DeviceProfile,
                     ProfileNameLocal = profile.DeviceProfile.Name
                 };
-                ((JamieChromaVM) datacontext).GetJamieChroma.SelectedProfile = profile2;
-                ((JamieChromaVM) datacontext).SelectedProfile = profile2;
+                ((JamieChromaVM) datacontext).GetJamieChroma.SelectedProfile = selectedProfile;
+                ((JamieChromaVM) datacontext).SelectedProfile = selectedProfile;
             });
         }
 
@@ -592,7 +592,7 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
         public void ShowPanels()
         {
             this.DialKeyAssignmentGrid.Visibility = Visibility.Visible;
-            this.AssignMappingvaluetoDialWheelGrid();
+            this.AssignMappingValueToDialWheelGrid();
         }
 
         public void HidePanels()
@@ -606,7 +606,7 @@ namespace Ixtelin.Synapse3.JamieChromaCustomizeView
             StackPanel panel = null;
             Path shape = null;
             bool isDisableKey = buttonModel.AssignmentValue == UtilityFunctions.GetLocalizedValue(DisableAssignmentType.DisableKey);
-            this.AssignMappingvaluetoDialWheelGrid();
+            this.AssignMappingValueToDialWheelGrid();
             element = UtilityFunctions.FindElementByName<Border>(Application.Current.MainWindow, "DIAL_KEY");
             panel = UtilityFunctions.FindElementByName<StackPanel>(Application.Current.MainWindow, buttonModel.ButtonKey);
             if (panel != null)
