@@ -49,7 +49,7 @@ namespace Ixtelin.Synapse3.Common
 
         public static T FindElementByName<T>(DependencyObject parent, string name) where T : FrameworkElement
         {
-            return FindVisualChildren<T>(parent).FirstOrDefault<T>(x => x.Name == name);
+            return FindVisualChildren<T>(parent).FirstOrDefault(x => x.Name == name);
         }
 
         public static DependencyObject FindChild(Panel parent, string childName)
@@ -66,7 +66,7 @@ namespace Ixtelin.Synapse3.Common
         {
             if (!string.IsNullOrEmpty(device.Name))
             {
-                Application.Current.Resources[string.Concat(new object[] { device.Product_ID, "_", device.Edition_ID })] = device.Name;
+                Application.Current.Resources[device.Product_ID + "_" + device.Edition_ID] = device.Name;
             }
         }
 
